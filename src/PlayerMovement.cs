@@ -31,7 +31,7 @@ public class PlayerMovement : MonoBehaviour
     {
         m_CharacterController = gameObject.GetComponent<CharacterController>();
         m_Animator = gameObject.GetComponent<Animator>();
-        m_DashParticleSystem = GameObject.Find("Dash").GetComponent<ParticleSystem>();
+        m_DashParticleSystem = transform.Find("Dash").GetComponent<ParticleSystem>();
     }
 
     /// <summary>
