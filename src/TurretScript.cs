@@ -24,6 +24,10 @@ public class TurretScript : MonoBehaviour, ISpellBase
     GameObject m_Target;
     GameObject[] m_Targets;
 
+    // The beam's running power-up or power-down, which a new target stops without ending the
+    // target refresh or the despawn timer
+    Coroutine m_BeamRoutine;
+
     public GameObject Emitter;
 
     // Collision Components
@@ -116,8 +120,11 @@ public class TurretScript : MonoBehaviour, ISpellBase
 
                 m_Target = player;
                 closestDist = dist;
-                StopAllCoroutines();
-                StartCoroutine(PowerUpBeam(m_PowerUpTime));
+                if (m_BeamRoutine != null)
+                {
+                    StopCoroutine(m_BeamRoutine);
+                }
+                m_BeamRoutine = StartCoroutine(PowerUpBeam(m_PowerUpTime));
             }
         }
         else
@@ -126,7 +133,7 @@ public class TurretScript : MonoBehaviour, ISpellBase
             {
                 m_Target = null;
                 // On leaving range the aim queue is dropped and the ray swings back to rest.
-                StartCoroutine(PowerDownBeam(m_PowerDownTime));
+                m_BeamRoutine = StartCoroutine(PowerDownBeam(m_PowerDownTime));
             }
             else
             {
