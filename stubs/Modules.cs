@@ -196,8 +196,6 @@ namespace UnityEngine.InputSystem
 
             public InputActionPhase phase { get; }
             public bool started => phase == InputActionPhase.Started;
-            public bool performed => phase == InputActionPhase.Performed;
-            public bool canceled => phase == InputActionPhase.Canceled;
             public TValue ReadValue<TValue>() where TValue : struct => m_Value is TValue value ? value : default;
         }
     }
@@ -305,7 +303,7 @@ namespace TMPro
 {
     using UnityEngine;
 
-    public enum TMP_VertexDataUpdateFlags { None = 0, Vertices = 1, Uv0 = 2, Uv2 = 4, Uv4 = 8, Colors32 = 16, All = 255 }
+    public enum TMP_VertexDataUpdateFlags { None = 0, All = 255 }
 
     public struct TMP_WordInfo
     {
@@ -315,7 +313,6 @@ namespace TMPro
 
     public struct TMP_CharacterInfo
     {
-        public char character;
         public int vertexIndex;
         public int materialReferenceIndex;
     }
@@ -351,7 +348,7 @@ namespace TMPro
 
         public TMP_TextInfo textInfo => m_TextInfo ??= new TMP_TextInfo
         {
-            characterInfo = m_Text.Select((c, i) => new TMP_CharacterInfo { character = c, vertexIndex = 4 * i }).ToArray(),
+            characterInfo = m_Text.Select((c, i) => new TMP_CharacterInfo { vertexIndex = 4 * i }).ToArray(),
             wordInfo = System.Text.RegularExpressions.Regex.Matches(m_Text, "[A-Za-z0-9]+")
                 .Select(m => new TMP_WordInfo { firstCharacterIndex = m.Index, characterCount = m.Length }).ToArray(),
             meshInfo = new[] { new TMP_MeshInfo { colors32 = Enumerable.Repeat((Color32)color, 4 * m_Text.Length).ToArray() } },
