@@ -53,6 +53,10 @@ public static class Scenes
 
     public static InputAction.CallbackContext Pressed => new InputAction.CallbackContext(InputActionPhase.Started);
 
+    /// <summary>The move stick held in that direction; zero lets it go.</summary>
+    public static InputAction.CallbackContext Stick(float x, float y) =>
+        new InputAction.CallbackContext(x == 0 && y == 0 ? InputActionPhase.Canceled : InputActionPhase.Performed, new Vector2(x, y));
+
     /// <summary>Queues the pills (A green, B red, X blue) and presses cast, as the gamepad would.</summary>
     public static void Cast(GameObject player, string pills)
     {
@@ -69,9 +73,9 @@ public static class Scenes
     {
         Vector3 direction = point - player.transform.position;
         var movement = player.GetComponent<PlayerMovement>();
-        movement.OnMove(new InputAction.CallbackContext(InputActionPhase.Performed, new Vector2(direction.x, direction.z)));
+        movement.OnMove(Stick(direction.x, direction.z));
         Run(0.02f);
-        movement.OnMove(new InputAction.CallbackContext(InputActionPhase.Canceled, Vector2.zero));
+        movement.OnMove(Stick(0, 0));
     }
 
     /// <summary>In the arena, a gamepad a player joins, and the round starts when asked.</summary>

@@ -16,8 +16,6 @@ public class GameTests
 {
     static readonly string s_SaveFiles = Directory.GetCurrentDirectory() + "/SaveFiles/";
 
-    static InputAction.CallbackContext Stick(float x, float y) => new InputAction.CallbackContext(InputActionPhase.Performed, new Vector2(x, y));
-
     [Fact]
     public void DamageKillsCountsAndRespawnsFarFromEveryPlayer()
     {
@@ -57,7 +55,7 @@ public class GameTests
         GameObject player = Scenes.Join(2)[1];
         var movement = player.GetComponent<PlayerMovement>();
         Vector3 start = player.transform.position;
-        movement.OnMove(Stick(1, 0));
+        movement.OnMove(Scenes.Stick(1, 0));
         Scenes.Run(0.2f);
         Assert.InRange(player.transform.position.x - start.x, 1.9f, 2.1f);
         Assert.Equal(1, player.transform.forward.x, 4);

@@ -225,7 +225,7 @@ public class SpellTests
         Scenes.Cast(rider, "AAA");
         Assert.Null(rider.GetComponent<AAAHeal>());
 
-        rider.GetComponent<PlayerMovement>().OnMove(new UnityEngine.InputSystem.InputAction.CallbackContext(UnityEngine.InputSystem.InputActionPhase.Performed, new Vector2(0, 1)));
+        rider.GetComponent<PlayerMovement>().OnMove(Scenes.Stick(0, 1));
         Scenes.Run(0.3f);
         Assert.True(players[1].HP() < 1000);
         Assert.True(players[1].transform.position.z > 3);
