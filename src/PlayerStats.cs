@@ -53,12 +53,12 @@ public class PlayerStats : MonoBehaviour
         // The multiplier is applied before logging, so the statistics record the damage actually
         // taken.
         damage *= DamageTakenMultiplier;
+        bool wasAlive = HP > 0;
         HP -= damage;
         UpdateDictionaryEntry("DamageTaken", damage);
         damageDealer.GetComponent<PlayerStats>().UpdateDictionaryEntry("DamageDone", damage);
-        // Damage keeps coming in after death, so Die can run again while HP is still at or below
-        // zero.
-        if (HP <= 0)
+        // Damage keeps coming in after death; only the hit that takes HP to zero or below kills.
+        if (wasAlive && HP <= 0)
         {
             Die(damageDealer);
         }

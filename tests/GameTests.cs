@@ -47,6 +47,19 @@ public class GameTests
         killer.Stats().InflictDamage(1000, killer);
         Assert.Equal(1, killer.Stat("Selfkills"));
         Assert.Equal(1, killer.Stat("EnemiesKilled"));
+
+        // The fireball's burn goes on ticking on the body: one kill, one death, one respawn.
+        players = Line(10);
+        (GameObject caster, GameObject burnt) = (players[0], players[1]);
+        burnt.Stats().InflictDamage(950, caster);
+        Scenes.Cast(caster, "XXX");
+        Until(() => burnt.HP() <= 0);
+        Scenes.Run(2.1f);
+        Assert.Equal((1, 1), (caster.Stat("EnemiesKilled"), burnt.Stat("TimesDied")));
+        Until(() => burnt.HP() == 1000);
+        burnt.Stats().InflictDamage(100, caster);
+        Scenes.Run(2.5f);
+        Assert.Equal(900, burnt.HP());
     }
 
     [Fact]
