@@ -119,8 +119,6 @@ public static class Scenes
         {
             Resources.Register(name, new Material { name = name });
         }
-        var healthbar = new Material { name = "Healthbar" };
-        var dashbar = new Material { name = "Dashbar" };
         PlayerPrefabs = Colours.Select(colour =>
         {
             GameObject player = Prefab("Player" + colour, "Player", typeof(CharacterController), typeof(CapsuleCollider), typeof(Rigidbody), typeof(Animator),
@@ -136,7 +134,7 @@ public static class Scenes
             Transform ui = Make<RectTransform>("UI", player.transform);
             var playerUI = player.GetComponent<PlayerUI>();
             (playerUI.pill1, playerUI.pill2, playerUI.pill3) = (Make<Image>("Pill1", ui), Make<Image>("Pill2", ui), Make<Image>("Pill3", ui));
-            (playerUI.HealthbarMaterial, playerUI.DashbarMaterial) = (healthbar, dashbar);
+            (playerUI.HealthbarMaterial, playerUI.DashbarMaterial) = (new Material { name = "Healthbar" }, new Material { name = "Dashbar" });
             Make<ParticleSystem>("Dash", player.transform);
             Make<MeshRenderer>("Body", player.transform).sharedMaterial = new Material { name = colour };
             return player;

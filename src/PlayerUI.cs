@@ -56,8 +56,6 @@ public class PlayerUI : MonoBehaviour
     {
         // 1 right after a dash and 0 when the dash is ready again.
         float dashPercentage = m_Movement.dashCooldownTime / m_Movement.dashCooldown;
-        // These are shared materials, so with several players every bar shows the value written
-        // last.
         DashbarMaterial.SetFloat("_RemovedSegments", dashPercentage);
 
         float healthPercentage = (float)m_Stats.HP / m_Stats.HPmax;

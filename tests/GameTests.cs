@@ -110,19 +110,22 @@ public class GameTests
     [Fact]
     public void HudShowsQueuedPillsBarsAndPillCounts()
     {
-        GameObject player = Scenes.Join(1, false)[0];
+        GameObject[] players = Scenes.Join(2);
+        (GameObject player, GameObject other) = (players[0], players[1]);
         var spells = player.GetComponent<SpellController>();
         spells.OnPressA(Scenes.Pressed);
         spells.OnPressB(Scenes.Pressed);
-        player.Stats().InflictDamage(500, player);
+        player.Stats().InflictDamage(750, player);
         player.GetComponent<PlayerMovement>().OnDash(Scenes.Pressed);
         Scenes.Run(0.02f);
         var ui = player.GetComponent<PlayerUI>();
         Assert.Equal(new Color32(34, 190, 32, 255), (Color32)ui.pill1.color);
         Assert.Equal(new Color32(215, 38, 38, 255), (Color32)ui.pill2.color);
         Assert.Equal(new Color32(210, 210, 210, 255), (Color32)ui.pill3.color);
-        Assert.Equal(3.5f, ui.HealthbarMaterial.GetFloat("_RemovedSegments"), 3);
+        Assert.Equal(4.75f, ui.HealthbarMaterial.GetFloat("_RemovedSegments"), 3);
         Assert.Equal(0.99f, ui.DashbarMaterial.GetFloat("_RemovedSegments"), 3);
+        Assert.Equal(1, other.GetComponent<PlayerUI>().HealthbarMaterial.GetFloat("_RemovedSegments"), 3);
+        Assert.Equal(0, other.GetComponent<PlayerUI>().DashbarMaterial.GetFloat("_RemovedSegments"), 3);
         UIPlayerUpdater labels = GameObject.Find("Red").GetComponent<UIPlayerUpdater>();
         Assert.Equal(("A:11", "B:11", "X:12"), (labels.A.text, labels.B.text, labels.X.text));
     }
