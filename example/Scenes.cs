@@ -119,6 +119,8 @@ public static class Scenes
         {
             Resources.Register(name, new Material { name = name });
         }
+        // The project's physics settings: the shield's layer doesn't touch the spells' layer.
+        Physics.IgnoreLayerCollision(LayerMask.NameToLayer("InvincibilityLayer"), LayerMask.NameToLayer("Default"));
         PlayerPrefabs = Colours.Select(colour =>
         {
             GameObject player = Prefab("Player" + colour, "Player", typeof(CharacterController), typeof(CapsuleCollider), typeof(Rigidbody), typeof(Animator),

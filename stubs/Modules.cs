@@ -74,6 +74,27 @@ namespace UnityEngine
         }
     }
 
+    /// <summary>The project's physics settings: the pairs of layers whose objects never touch.</summary>
+    public static class Physics
+    {
+        internal static readonly HashSet<(int, int)> s_IgnoredLayers = new HashSet<(int, int)>();
+
+        public static void IgnoreLayerCollision(int layer1, int layer2, bool ignore = true)
+        {
+            foreach ((int, int) pair in new[] { (layer1, layer2), (layer2, layer1) })
+            {
+                if (ignore)
+                {
+                    s_IgnoredLayers.Add(pair);
+                }
+                else
+                {
+                    s_IgnoredLayers.Remove(pair);
+                }
+            }
+        }
+    }
+
     public struct ContactPoint
     {
         public Vector3 normal { get; internal set; }

@@ -174,17 +174,23 @@ public class SpellTests
     [Fact]
     public void ShieldMakesInvincibleForTwoSecondsThenRestores()
     {
-        GameObject player = Line(5)[0];
+        GameObject[] players = Line(5);
+        GameObject player = players[0];
         var body = player.GetComponentInChildren<Renderer>();
         Scenes.Cast(player, "BBB");
         Assert.Equal(LayerMask.NameToLayer("InvincibilityLayer"), player.layer);
         Assert.Same(Resources.Load("InvincibilityMaterial", typeof(Material)), body.sharedMaterial);
         Scenes.Cast(player, "AAA");
         Assert.Null(player.GetComponent<AAAHeal>());
+        Scenes.Cast(players[1], "XXX");
+        Scenes.Run(0.5f);
+        Assert.Equal(1000, player.HP());
 
-        Scenes.Run(2.1f);
+        Scenes.Run(1.6f);
         Assert.Equal(LayerMask.NameToLayer("Player"), player.layer);
         Assert.Equal("Red", body.sharedMaterial.name);
+        Scenes.Cast(players[1], "XXX");
+        Until(() => player.HP() < 1000);
         player.GetComponent<SpellController>().OnCast(Scenes.Pressed);
         Assert.NotNull(player.GetComponent<AAAHeal>());
     }
