@@ -301,8 +301,8 @@ public class SpellController : MonoBehaviour
     /// </summary>
     void Update()
     {
-        // Removing an entry shifts the later ones down while i still advances, so the entry after
-        // a removed one skips its tick this frame.
+        // Removing an entry shifts the later ones down, so i steps back to tick the entry that
+        // takes its place this frame.
         for (int i = 0; i < m_Cooldowns.Count; i++)
         {
             var cd = m_Cooldowns[i];
@@ -314,6 +314,7 @@ public class SpellController : MonoBehaviour
                 // Remove matches the first equal tuple; this is the same entry because i walks the
                 // list in order.
                 m_Cooldowns.Remove(cd);
+                i--;
             }
             else
             {
