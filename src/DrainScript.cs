@@ -36,6 +36,7 @@ public class DrainScript : MonoBehaviour, ISpellBase
         {
             m_LineRenderer = gameObject.GetComponent<LineRenderer>();
             m_Velocity = Vector3.zero;
+            gameObject.GetComponent<Rigidbody>().velocity = m_Velocity;
             gameObject.GetComponent<MeshRenderer>().enabled = false;
             gameObject.GetComponent<LineRenderer>().enabled = true;
             // The collider becomes a trigger so the stopped projectile no longer blocks or

@@ -36,6 +36,7 @@ public class FireballScript : MonoBehaviour, ISpellBase
             // is 150.
             InflictDamage(collision.gameObject, (int)(m_ImpactDamage * m_DamageMultiplier));
             m_Velocity = new Vector3(0, 0, 0);
+            gameObject.GetComponent<Rigidbody>().velocity = m_Velocity;
             gameObject.GetComponent<SphereCollider>().enabled = false;
             // The hit player must have a FireballOnHit child, or this line throws.
             m_Fire = collision.gameObject.transform.Find("FireballOnHit").gameObject;
