@@ -25,7 +25,7 @@ public class RoundTimerScript : MonoBehaviour
         string[] files = Directory.GetFiles(m_BasePath);
         foreach (string file in files)
         {
-            if (file.Contains("Stats"))
+            if (Path.GetFileName(file).Contains("Stats"))
             {
                 File.Delete(file);
             }
