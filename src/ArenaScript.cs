@@ -16,7 +16,7 @@ public class ArenaScript : MonoBehaviour
     private float m_DamageMultiplier = 1.5f;
     private float m_ArenaDuration = 4f;
     private float m_DisappearDuration = 1f;
-    private float m_sinkingMultiplier = 2f;
+    private float m_SinkingMultiplier = 2f;
 
     //the list of players who are actually in the arena and should have their
     //damage multiplication revoked when the arena is destroyed 
@@ -76,7 +76,7 @@ public class ArenaScript : MonoBehaviour
         while (time >= 0)
         {
             // The arena sinks at 2 units per second, so about 2 units in total over the 1 second.
-            transform.position -= Vector3.up * m_sinkingMultiplier * Time.deltaTime;
+            transform.position -= Vector3.up * m_SinkingMultiplier * Time.deltaTime;
             yield return null;
             time -= Time.deltaTime;
         }

@@ -4,7 +4,7 @@ using UnityEngine;
 public class FireballScript : MonoBehaviour, ISpellBase
 {
     private Vector3 m_Velocity;
-    private int m_VelcoityMultiplier = 40;
+    private int m_VelocityMultiplier = 40;
     private float m_ImpactDamage = 100f;
     private float m_DoTTickDamage = 1;
 
@@ -20,7 +20,7 @@ public class FireballScript : MonoBehaviour, ISpellBase
     /// </summary>
     void Start()
     {
-        m_Velocity = transform.forward * m_VelcoityMultiplier;
+        m_Velocity = transform.forward * m_VelocityMultiplier;
         gameObject.GetComponent<Rigidbody>().velocity = m_Velocity;
     }
 

@@ -112,7 +112,7 @@ public class PlayerMovement : MonoBehaviour
         }
     }
 
-    public void SetShoppingcartState(bool isCart)
+    public void SetShoppingCartState(bool isCart)
     {
         m_IsShoppingCart = isCart;
         m_PlayerSpeedMultiplier = m_IsShoppingCart ? 2.0f : 1.0f;

@@ -150,7 +150,7 @@ public class PlayerStats : MonoBehaviour
         GameObject[] playerObjects = GameObject.FindGameObjectsWithTag("Player");
         foreach (GameObject spawnPoint in m_SpawnPoints)
         {
-            bool toClose = false;
+            bool tooClose = false;
             foreach (GameObject player in playerObjects)
             {
                 float distance = (player.transform.position - spawnPoint.transform.position).sqrMagnitude;
@@ -158,11 +158,11 @@ public class PlayerStats : MonoBehaviour
                 // is within that range, including this dead player's own body.
                 if (distance < 400)
                 {
-                    toClose = true;
+                    tooClose = true;
                     break;
                 }
             }
-            if (!toClose)
+            if (!tooClose)
             {
                 validRespawnPoints.Add(spawnPoint);
             }

@@ -21,7 +21,7 @@ public class ShoppingCartScript : MonoBehaviour, ISpellBase
     void Start()
     {
         Emitter.GetComponent<SpellController>().DisableCasting();
-        Emitter.GetComponent<PlayerMovement>().SetShoppingcartState(true);
+        Emitter.GetComponent<PlayerMovement>().SetShoppingCartState(true);
         // Halves incoming damage while riding. Timeout divides by the same factor, so both must
         // use one value for the original multiplier to come back.
         Emitter.GetComponent<PlayerStats>().MultiplyDamageTakenBy(m_DamageReductionFactor);
@@ -72,7 +72,7 @@ public class ShoppingCartScript : MonoBehaviour, ISpellBase
 
         Emitter.GetComponent<SpellController>().EnableCasting();
         Emitter.GetComponent<PlayerStats>().DivideDamageTakenBy(m_DamageReductionFactor);
-        Emitter.GetComponent<PlayerMovement>().SetShoppingcartState(false);
+        Emitter.GetComponent<PlayerMovement>().SetShoppingCartState(false);
         Destroy(gameObject);
     }
 
