@@ -14,9 +14,9 @@ public class PlayerScript : MonoBehaviour
     // Update is called once per frame
     private void Update()
     {
-        Gamepad GamePadCurrent = Gamepad.current;
-        if (GamePadCurrent == null) return;
-        if (GamePadCurrent.rightShoulder.wasPressedThisFrame && storageIndex > 0)
+        Gamepad gamePadCurrent = Gamepad.current;
+        if (gamePadCurrent == null) return;
+        if (gamePadCurrent.rightShoulder.wasPressedThisFrame && storageIndex > 0)
         {
             //This is to remove the last element in the spell
             storageIndex--;
@@ -25,17 +25,17 @@ public class PlayerScript : MonoBehaviour
         }
         // The buffer is full, so no more entries are accepted until one is removed.
         if (storageIndex == 3) return;
-        if (GamePadCurrent.aButton.wasPressedThisFrame)
+        if (gamePadCurrent.aButton.wasPressedThisFrame)
         {
             storage[storageIndex] = "a";
             storageIndex++;
         }
-        else if (GamePadCurrent.yButton.wasPressedThisFrame)
+        else if (gamePadCurrent.yButton.wasPressedThisFrame)
         {
             storage[storageIndex] = "b";
             storageIndex++;
         }
-        else if (GamePadCurrent.xButton.wasPressedThisFrame)
+        else if (gamePadCurrent.xButton.wasPressedThisFrame)
         {
             storage[storageIndex] = "x";
             storageIndex++;

@@ -40,8 +40,8 @@ public class PlayerSpawnLocationController : MonoBehaviour
         // Sets the prefab for the next joiner: player index 0 prepares prefab 1, and so on,
         // wrapping round after 4.
         gameObject.GetComponent<PlayerInputManager>().playerPrefab = m_PlayerObjects[(1+context.playerIndex) %4];
-        GameObject[] m_AllCurrentPlayers = GameObject.FindGameObjectsWithTag("Player");
-        foreach(GameObject player in m_AllCurrentPlayers)
+        GameObject[] allCurrentPlayers = GameObject.FindGameObjectsWithTag("Player");
+        foreach(GameObject player in allCurrentPlayers)
         {
             // Only the player not present in the previous snapshot is the one that just joined.
             if (!m_AlreadySpawnedPlayers.Contains(player))
@@ -63,7 +63,7 @@ public class PlayerSpawnLocationController : MonoBehaviour
         }
         // The snapshot must be updated after every join, or the next join would place the wrong
         // player.
-        m_AlreadySpawnedPlayers = m_AllCurrentPlayers;
+        m_AlreadySpawnedPlayers = allCurrentPlayers;
     }
 
     public void StartRound()
@@ -74,7 +74,7 @@ public class PlayerSpawnLocationController : MonoBehaviour
         if(playerObjects.Length < 2)
         {
             m_WinCanvasObject.SetActive(true);
-            TMP_Text m_WinCanvasText = m_WinCanvasObject.GetComponentInChildren<TMP_Text>();
+            TMP_Text winCanvasText = m_WinCanvasObject.GetComponentInChildren<TMP_Text>();
             string winCanvasMessage;
             if (playerObjects.Length == 1)
             {
@@ -85,7 +85,7 @@ public class PlayerSpawnLocationController : MonoBehaviour
             {
                 winCanvasMessage = "Nobody joined\nGame was not started";
             }
-            m_WinCanvasText.text = winCanvasMessage;
+            winCanvasText.text = winCanvasMessage;
             StartCoroutine(ReturnToMenu(1f));
         }
         else

@@ -13,14 +13,14 @@ public class PlayerUI : MonoBehaviour
     public Image pill1;
     public Image pill2;
     public Image pill3;
-    private Image[] pillsIMGs;
+    private Image[] m_PillImages;
 
     private void Start()
     {
         m_Stats = gameObject.GetComponent<PlayerStats>();
         m_SpellController = gameObject.GetComponent<SpellController>();
         m_Movement = gameObject.GetComponent<PlayerMovement>();
-        pillsIMGs = new Image[] { pill1, pill2, pill3 };
+        m_PillImages = new Image[] { pill1, pill2, pill3 };
     }
 
     private void Update()
@@ -37,16 +37,16 @@ public class PlayerUI : MonoBehaviour
             switch (array[i])
             {
                 case SpellController.Pills.None:
-                    pillsIMGs[i].color = new Color32(210, 210, 210, 255);
+                    m_PillImages[i].color = new Color32(210, 210, 210, 255);
                     break;
                 case SpellController.Pills.Blue:
-                    pillsIMGs[i].color = new Color32(0, 97, 255, 255);
+                    m_PillImages[i].color = new Color32(0, 97, 255, 255);
                     break;
                 case SpellController.Pills.Red:
-                    pillsIMGs[i].color = new Color32(215, 38, 38, 255);
+                    m_PillImages[i].color = new Color32(215, 38, 38, 255);
                     break;
                 case SpellController.Pills.Green:
-                    pillsIMGs[i].color = new Color32(34, 190, 32, 255);
+                    m_PillImages[i].color = new Color32(34, 190, 32, 255);
                     break;
             }
         }
@@ -62,8 +62,8 @@ public class PlayerUI : MonoBehaviour
         // Maps health from 0–1 onto 1–6 segments: at half health fullness is 3.5, so 3.5 segments
         // are removed.
         float healthbarFullness = Remap(healthPercentage, 0, 1, 1, 6);
-        float HealthbarRemovedSegments = 7 - healthbarFullness;
-        HealthbarMaterial.SetFloat("_RemovedSegments", HealthbarRemovedSegments);
+        float healthbarRemovedSegments = 7 - healthbarFullness;
+        HealthbarMaterial.SetFloat("_RemovedSegments", healthbarRemovedSegments);
     }
 
     private float Remap(float val, float inMin, float inMax, float outMin, float outMax)

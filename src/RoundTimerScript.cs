@@ -42,8 +42,8 @@ public class RoundTimerScript : MonoBehaviour
         if (m_Time.TotalSeconds < 1 && !m_IsTransitioning)
         {
             m_IsTransitioning = true;
-            GameObject[] m_PlayerObjects = GameObject.FindGameObjectsWithTag("Player");
-            foreach(GameObject playerObject in m_PlayerObjects)
+            GameObject[] playerObjects = GameObject.FindGameObjectsWithTag("Player");
+            foreach(GameObject playerObject in playerObjects)
             {
                 Dictionary<string, float> stats = playerObject.GetComponent<PlayerStats>().GetStatsDict();
                 // The file is named after the player object; players with the same name overwrite

@@ -13,7 +13,7 @@ public class ShoppingCartScript : MonoBehaviour, ISpellBase
 
     private HashSet<GameObject> m_HitEnemies = new HashSet<GameObject>();
 
-    private float Damage = 10f;
+    private float m_Damage = 10f;
     float m_DamageMultiplier = 1f;
     private float m_DamageReductionFactor = 0.5f;
 
@@ -56,7 +56,7 @@ public class ShoppingCartScript : MonoBehaviour, ISpellBase
         {
             if (enemy != null)
             {
-                InflictDamage(enemy, (int)(Damage * m_DamageMultiplier));
+                InflictDamage(enemy, (int)(m_Damage * m_DamageMultiplier));
             }
         }
     }

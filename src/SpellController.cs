@@ -308,8 +308,8 @@ public class SpellController : MonoBehaviour
             var cd = m_Cooldowns[i];
             // The value is the remaining seconds; with the table's 0.5 s and a frame of 0.016 s,
             // it expires after about 32 frames.
-            var x = (cd.Item1, cd.Item2 - Time.deltaTime);
-            if (x.Item2 <= 0)
+            var ticked = (cd.Item1, cd.Item2 - Time.deltaTime);
+            if (ticked.Item2 <= 0)
             {
                 // Remove matches the first equal tuple; this is the same entry because i walks the
                 // list in order.
@@ -318,7 +318,7 @@ public class SpellController : MonoBehaviour
             }
             else
             {
-                m_Cooldowns[i] = x;
+                m_Cooldowns[i] = ticked;
             }
         }
     }

@@ -7,7 +7,7 @@ using UnityEngine;
 public class SyringeScript : MonoBehaviour, ISpellBase
 {
     // Damage settings
-    private int Damage = 334;
+    private int m_Damage = 334;
     float m_DamageMultiplier = 1f;
 
     // Object references
@@ -34,7 +34,7 @@ public class SyringeScript : MonoBehaviour, ISpellBase
         // If it hits a player, the player takes damage
         if (collision.gameObject.tag == "Player")
         {
-            InflictDamage(collision.gameObject, (int)(Damage * m_DamageMultiplier));
+            InflictDamage(collision.gameObject, (int)(m_Damage * m_DamageMultiplier));
 
             Destroy(gameObject);
             return;

@@ -146,14 +146,14 @@ public class TurretScript : MonoBehaviour, ISpellBase
 
         if (m_IsShooting)
         {
-            if (!m_HitPositions.TryDequeue(out Vector3 x))
+            if (!m_HitPositions.TryDequeue(out Vector3 hitPosition))
             {
                 return;
             }
 
             // Direction is origin minus target, the same convention PowerUpBeam uses, so both
             // rotations agree.
-            Quaternion lookRotation = Quaternion.LookRotation(m_RayOrigin.transform.position - x, Vector3.up);
+            Quaternion lookRotation = Quaternion.LookRotation(m_RayOrigin.transform.position - hitPosition, Vector3.up);
             // Turning is capped at 120 degrees per second, e.g. 2.4 degrees per 0.02 s step.
             m_Ray.transform.rotation =
                 Quaternion.RotateTowards(m_Ray.transform.rotation, lookRotation,
