@@ -15,7 +15,7 @@ public class AAAHeal : MonoBehaviour, ICombinationBase
     public void Cast(GameObject emitter)
     {
         //Prefab attached to the player themselves, will enable it
-        var emitterTransform = emitter.gameObject.transform.Find("Heal");
+        var emitterTransform = emitter.transform.Find("Heal");
         // A child named Heal must exist with RingHeal and Smoke children, or Find returns null
         // here.
         emitterTransform.Find("RingHeal").GetComponent<ParticleSystem>().Play();

@@ -51,8 +51,7 @@ public class DrainScript : MonoBehaviour, ISpellBase
         {
             // The bounce reflects the stored velocity, not the rigidbody's current velocity.
             var dir = collision.GetContact(0).normal;
-            var bounce = Vector3.Reflect(m_Velocity,dir);
-            m_Velocity = bounce;
+            m_Velocity = Vector3.Reflect(m_Velocity, dir);
             gameObject.GetComponent<Rigidbody>().velocity = m_Velocity;
         }
         else
@@ -141,7 +140,7 @@ public class DrainScript : MonoBehaviour, ISpellBase
 
             // The colour is sampled at distance over range, 0 to 1, so at 6 units the gradient is
             // read at 0.5. Alpha is then forced to 0.7.
-            var alpha = Gradient.Evaluate((enemyPos - playerPos).magnitude / (m_DrainRange));
+            var alpha = Gradient.Evaluate((enemyPos - playerPos).magnitude / m_DrainRange);
             alpha.a = 0.7f;
             m_LineRenderer.material.color = alpha;
             yield return null;

@@ -35,7 +35,7 @@ public class FireballScript : MonoBehaviour, ISpellBase
             // Impact deals 100 times the multiplier, cast to int. After one wall reflection that
             // is 150.
             InflictDamage(collision.gameObject, (int)(m_ImpactDamage * m_DamageMultiplier));
-            m_Velocity = new Vector3(0, 0, 0);
+            m_Velocity = Vector3.zero;
             gameObject.GetComponent<Rigidbody>().velocity = m_Velocity;
             gameObject.GetComponent<SphereCollider>().enabled = false;
             // The hit player must have a FireballOnHit child, or this line throws.
@@ -47,8 +47,7 @@ public class FireballScript : MonoBehaviour, ISpellBase
         else if (collision.gameObject.name.Contains("ReflectionWall"))
         {
             var dir = collision.GetContact(0).normal;
-            var bounce = Vector3.Reflect(m_Velocity, dir);
-            m_Velocity = bounce;
+            m_Velocity = Vector3.Reflect(m_Velocity, dir);
             gameObject.GetComponent<Rigidbody>().velocity = m_Velocity;
         }
         else

@@ -58,7 +58,7 @@ public class PlayerUI : MonoBehaviour
         float dashPercentage = m_Movement.dashCooldownTime / m_Movement.dashCooldown;
         DashbarMaterial.SetFloat("_RemovedSegments", dashPercentage);
 
-        float healthPercentage = (float)m_Stats.HP / m_Stats.HPmax;
+        float healthPercentage = m_Stats.HP / m_Stats.HPmax;
         // Maps health from 0–1 onto 1–6 segments: at half health fullness is 3.5, so 3.5 segments
         // are removed.
         float healthbarFullness = Remap(healthPercentage, 0, 1, 1, 6);

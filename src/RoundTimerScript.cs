@@ -8,7 +8,7 @@ public class RoundTimerScript : MonoBehaviour
 {
     [SerializeField] private TMP_Text m_TimeDisplay;
     [SerializeField] private GameObject m_LevelLoader;
-    private string m_BasePath = System.IO.Directory.GetCurrentDirectory() + "/SaveFiles/";
+    private string m_BasePath = Directory.GetCurrentDirectory() + "/SaveFiles/";
     private bool m_IsTransitioning;
     private TimeSpan m_Time;
 
@@ -36,7 +36,7 @@ public class RoundTimerScript : MonoBehaviour
     void Update()
     {
         // Rounded to whole milliseconds each frame, so small errors add up over the round.
-        m_Time -= System.TimeSpan.FromMilliseconds(Mathf.RoundToInt(Time.deltaTime * 1000));
+        m_Time -= TimeSpan.FromMilliseconds(Mathf.RoundToInt(Time.deltaTime * 1000));
         m_TimeDisplay.text = String.Format("{0}:{1:00}", (int)m_Time.TotalMinutes, m_Time.Seconds);
         // The flag makes sure the files are written and the scene is loaded only once.
         if (m_Time.TotalSeconds < 1 && !m_IsTransitioning)

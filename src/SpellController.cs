@@ -197,10 +197,8 @@ public class SpellController : MonoBehaviour
         //orders pills in order (RGB), in the enum Red is 1, Green is 2, etc..
         m_CurrentPillArray = m_CurrentPillArray.OrderBy(x => (int)x).ToArray();
 
-        (Pills x, Pills y, Pills z) = (m_CurrentPillArray[0], m_CurrentPillArray[1], m_CurrentPillArray[2]);
-
         //selects a class deciding the type of spell cast from the 3-tuple using pattern matching
-        SelectSpell((x, y, z));
+        SelectSpell((m_CurrentPillArray[0], m_CurrentPillArray[1], m_CurrentPillArray[2]));
 
         // If the spell is still in cooldown don't cast the spell
         if (m_Cooldowns.Exists(x => x.Item1 == m_EquippedCombination.ToString()))

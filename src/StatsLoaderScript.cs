@@ -266,10 +266,7 @@ public class StatsLoaderScript : MonoBehaviour
         {
             // Square-root easing, fast at first then slowing. Halfway through, bars reach about
             // 71% of their growth.
-            float lerpTime = Mathf.Pow(
-                    (secondsPassed) /
-                    (m_StatisticsLoadDuration)
-                , 0.5f);
+            float lerpTime = Mathf.Pow(secondsPassed / m_StatisticsLoadDuration, 0.5f);
 
             for (int i = 0; i < growthList.Count; i++)
             {

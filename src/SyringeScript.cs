@@ -51,8 +51,7 @@ public class SyringeScript : MonoBehaviour, ISpellBase
     private void ReflectProjectile(Collision collision)
     {
         Vector3 surfaceNormal = collision.GetContact(0).normal;
-        Vector3 newDir = Vector3.Reflect(m_Velocity, surfaceNormal);
-        m_Velocity = newDir;
+        m_Velocity = Vector3.Reflect(m_Velocity, surfaceNormal);
         GetComponent<Rigidbody>().velocity = m_Velocity;
         transform.rotation = Quaternion.LookRotation(m_Velocity, Vector3.up);
         transform.rotation *= Quaternion.Euler(0, 90, 90); //fix the rotation of the mesh
