@@ -2,12 +2,12 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 
+/// <summary>
+/// Holds each player's health, pill counts and round statistics, and handles death and
+/// respawning.
+/// </summary>
 public class PlayerStats : MonoBehaviour
 {
-    /// <summary>
-    /// Holds each player's health, pill counts and round statistics, and handles death and
-    /// respawning.
-    /// </summary>
     public readonly float HPmax = 1000;
     public float HP { get; set; }
     [SerializeField] private GameObject[] m_SpawnPoints;
